@@ -43,9 +43,9 @@ public class CountUp_Timer : MonoBehaviour
         }
         moveFuse(time / fuseTime * 100);
 
-        // Runs every frame while time stays at or above fuseTime, so the round is ended again each
-        // frame until resetTime is called.
-        if (time >= fuseTime)
+        // Ends the round once: objectStopped clears gameStarted, and time stays at or above fuseTime
+        // until resetTime is called.
+        if (time >= fuseTime && mg.gameStarted)
         {
             emit = true;
             failed = true;

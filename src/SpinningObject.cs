@@ -185,9 +185,8 @@ public class SpinningObject : MonoBehaviour {
         }
         else
         {
-            // Adds the saved total time played, not only this round's time, so the counter can
-            // grow quickly.
-            timeSinceAd += statistics.secondsPlayed;
+            // Adds this round's time.
+            timeSinceAd += time;
         }
     }
 
