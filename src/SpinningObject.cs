@@ -69,9 +69,7 @@ public class SpinningObject : MonoBehaviour {
         data.objectsStopped = objectsStopped;
         data.highscore = highscore;
         data.lowscore = lowscore;
-        // No separator is added, so the file sits beside the persistent data folder with the
-        // folder name as prefix, not inside it.
-        File.WriteAllText(Application.persistentDataPath + filename, JsonUtility.ToJson(data)); // write data as defined by DatabaseElement
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, filename), JsonUtility.ToJson(data)); // write data as defined by DatabaseElement
     }
 
     // read data back from database, on first start initialize all values with -1
@@ -82,12 +80,12 @@ public class SpinningObject : MonoBehaviour {
         data.objectsStopped = -1;
         data.highscore = -1;
         data.lowscore = -1;
-        if (File.Exists(Application.persistentDataPath + filename))
+        if (File.Exists(Path.Combine(Application.persistentDataPath, filename)))
         {
             DatabaseElement data2 = null;
             try
             {
-                data2 = JsonUtility.FromJson<DatabaseElement>(File.ReadAllText(Application.persistentDataPath + filename));
+                data2 = JsonUtility.FromJson<DatabaseElement>(File.ReadAllText(Path.Combine(Application.persistentDataPath, filename)));
             }
             catch (ArgumentException)
             {

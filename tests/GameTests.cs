@@ -17,8 +17,8 @@ public class GameTests : IDisposable
 
     public GameTests()
     {
-        Application.persistentDataPath = folder + Path.DirectorySeparatorChar;
-        statisticsFile = Application.persistentDataPath + "statistics.dat";
+        Application.persistentDataPath = folder;
+        statisticsFile = Path.Combine(folder, "statistics.dat");
         Advertisement.shown = 0;
     }
 
