@@ -39,7 +39,7 @@ public class CountUp_Timer : MonoBehaviour
         if (mg.gameStarted)
         {
             time += Time.deltaTime;
-            CountUp_Text.text = "" + time.ToString("F2") + "s";
+            CountUp_Text.text = time.ToString("F2") + "s";
         }
         moveFuse(time / fuseTime * 100);
 
