@@ -82,20 +82,20 @@ public class SpinningObject : MonoBehaviour {
         data.lowscore = -1;
         if (File.Exists(Path.Combine(Application.persistentDataPath, filename)))
         {
-            DatabaseElement data2 = null;
+            DatabaseElement storedData = null;
             try
             {
-                data2 = JsonUtility.FromJson<DatabaseElement>(File.ReadAllText(Path.Combine(Application.persistentDataPath, filename)));
+                storedData = JsonUtility.FromJson<DatabaseElement>(File.ReadAllText(Path.Combine(Application.persistentDataPath, filename)));
             }
             catch (ArgumentException)
             {
             }
-            if (data2 != null)
+            if (storedData != null)
             {
-                data.secondsPlayed = data2.secondsPlayed;
-                data.objectsStopped = data2.objectsStopped;
-                data.highscore = data2.highscore;
-                data.lowscore = data2.lowscore;
+                data.secondsPlayed = storedData.secondsPlayed;
+                data.objectsStopped = storedData.objectsStopped;
+                data.highscore = storedData.highscore;
+                data.lowscore = storedData.lowscore;
             }
         }
         return data;
