@@ -289,20 +289,20 @@ public class SpinningObject : MonoBehaviour {
         BombParticles.SetActive(true);
         timer.failed = false;
         spinningObject.SetActive(true);
-        int direction = 1; // calculate direction of start velocity (only positive or negative) for x
+        int xDirection = 1; // calculate direction of start velocity (only positive or negative) for x
         // Random.Range(0, 2) on ints returns 0 or 1, so each axis flips direction with even odds.
         if(UnityEngine.Random.Range(0, 2) > 0.5)
         {
-            direction = -1;
+            xDirection = -1;
         }
-        int direction2 = 1; // calculate direction of start velocity (only positive or negative) for y
+        int yDirection = 1; // calculate direction of start velocity (only positive or negative) for y
         if (UnityEngine.Random.Range(0, 2) > 0.5)
         {
-            direction2 = -1;
+            yDirection = -1;
         }
         // The integer Random.Range(2, 5) gives 2, 3 or 4, so each start component is 2 to 4 times
         // startVelocityFactor.
-        Vector3 newAngularVelocity = new Vector3(startVelocityFactor * direction * UnityEngine.Random.Range(2, 5), startVelocityFactor * direction2 * UnityEngine.Random.Range(2, 5), 0); // random start velocity
+        Vector3 newAngularVelocity = new Vector3(startVelocityFactor * xDirection * UnityEngine.Random.Range(2, 5), startVelocityFactor * yDirection * UnityEngine.Random.Range(2, 5), 0); // random start velocity
         setAngularVelocity(newAngularVelocity);
         
         gameStarted = true;
